@@ -1,0 +1,36 @@
+namespace Kies.Plugin.DeviceEbook.Properties {
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "9.0.0.0")]
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::System.Collections.ArrayList ColumnHeaders {
+            get {
+                return ((global::System.Collections.ArrayList)(this["ColumnHeaders"]));
+            }
+            set {
+                this["ColumnHeaders"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::System.Collections.ArrayList ColumnHeaderSize {
+            get {
+                return ((global::System.Collections.ArrayList)(this["ColumnHeaderSize"]));
+            }
+            set {
+                this["ColumnHeaderSize"] = value;
+            }
+        }
+    }
+}
