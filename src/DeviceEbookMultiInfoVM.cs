@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.CommonUI;
 using System.Data;
 using System.Windows.Input;
 using Kies.MVVM;
