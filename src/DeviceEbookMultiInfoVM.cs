@@ -66,7 +66,9 @@ namespace Kies.Plugin.DeviceEbook
 				}
 			}
 
-			if (-1 == temp)
+			// Books without a date hold the default DateTime (0 ticks), so when none has a date the
+			// field stays empty.
+			if (-1 == temp || 0 == temp)
 			{
 				return string.Empty;
 			}
@@ -85,14 +87,13 @@ namespace Kies.Plugin.DeviceEbook
 			{
 				tempName = row[columnName].ToString();
 				
-				// Values with an apostrophe are skipped because the value is quoted inside the
-				// Select filter below, and an apostrophe would break that expression.
-				if (string.IsNullOrEmpty(tempName) || tempName.Contains("'"))
+				if (string.IsNullOrEmpty(tempName))
 				{
 					continue;
 				}
 
-				string select = string.Format("{0} = '{1}'", columnName, tempName);
+				// The value is quoted inside the Select filter, so an apostrophe in it is doubled.
+				string select = string.Format("{0} = '{1}'", columnName, tempName.Replace("'", "''"));
 				DataRow[] dtRows = sameItemNameTable.Select(select);
 				int count = this.GetSameItemCount(datas, columnName, tempName);
 				// A value is kept only when every row holds it, and only once. For example, three
