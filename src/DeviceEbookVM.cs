@@ -443,8 +443,7 @@ namespace Kies.Plugin.DeviceEbook
                     continue;
                 }
 
-                // Only Internal, Internal2, Internal3 and External filter on Position; External2
-                // and Total fall through and count every row.
+                // Each memory filters on its Position; Total falls through and counts every row.
                 if (_type == EMemoryType.Internal)
                 {
                     if (!row["Position"].ToString().Equals("in"))
@@ -469,6 +468,13 @@ namespace Kies.Plugin.DeviceEbook
                 else if (_type == EMemoryType.External)
                 {
                     if (!row["Position"].ToString().Equals("out_add1"))
+                    {
+                        continue;
+                    }
+                }
+                else if (_type == EMemoryType.External2)
+                {
+                    if (!row["Position"].ToString().Equals("out_add2"))
                     {
                         continue;
                     }
