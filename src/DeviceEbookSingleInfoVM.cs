@@ -132,9 +132,8 @@ namespace Kies.Plugin.DeviceEbook
             // one item is selected.
             DataRowView target = this._datas[0] as DataRowView;
             this.FilePath = target["FilePath"].ToString();
-            // long.Parse throws when FileSize is empty, unlike the status bar code that treats
-            // empty as 0.
-            this.FileSize = DeviceCommonLib.Util.GetFileSize(long.Parse(target["FileSize"].ToString()));
+            // An empty FileSize counts as 0, as in the status bar code.
+            this.FileSize = DeviceCommonLib.Util.GetFileSize(long.Parse(target["FileSize"].ToString() == "" ? "0" : target["FileSize"].ToString()));
             this.FileName = System.IO.Path.GetFileName(this.FilePath);
             this.Location = Path.GetDirectoryName(this.FilePath);
 
@@ -231,7 +230,7 @@ namespace Kies.Plugin.DeviceEbook
             IDeviceConnectionInfo connInfo = this._plugin.DeviceEbookVM.GetConnectionInfo(target["Position"].ToString());
             // The cover is copied to the temp folder, and BookCover is set later in the callback,
             // so the dialog can open before the cover appears.
-            deviceHelper.TransferToPC(connInfo, new string[] { path }, ulong.Parse(target.Row["FileSize"].ToString()), Path.GetTempPath(), Callback_TransferToPC, false, true);
+            deviceHelper.TransferToPC(connInfo, new string[] { path }, ulong.Parse(target.Row["FileSize"].ToString() == "" ? "0" : target.Row["FileSize"].ToString()), Path.GetTempPath(), Callback_TransferToPC, false, true);
         }
 
         private bool Callback_TransferToPC(CallbackInfo info)
