@@ -414,15 +414,14 @@ namespace Kies.Plugin.DeviceEbook
         protected void StatusBarItemInfo()
         {
             string strItemNo = SelectedItems.Count.ToString();
-            int iFileSize = 0;
+            long iFileSize = 0;
 
             strItemNo = string.Format("{0:N0}", long.Parse(strItemNo));
 
             foreach (var item in SelectedItems)
             {
-                // An empty FileSize counts as 0; the sum is an int, so a total past int.MaxValue
-                // bytes throws OverflowException.
-                iFileSize += int.Parse(((DataRowView)item)["FileSize"].ToString() == "" ? "0" : ((DataRowView)item)["FileSize"].ToString());
+                // An empty FileSize counts as 0.
+                iFileSize += long.Parse(((DataRowView)item)["FileSize"].ToString() == "" ? "0" : ((DataRowView)item)["FileSize"].ToString());
             }
             //StatusBar 업데이트
             StatusBarMessage = string.Format(Kies.Locale.Resources.Res.MSG_Ebook_CountEbook, strItemNo)
@@ -433,7 +432,7 @@ namespace Kies.Plugin.DeviceEbook
         {
             // media 로드 후에 statusbar update 가능하도록 고침
             int iImageNo = 0;
-            int iFileSize = 0;
+            long iFileSize = 0;
 
             // Deleted and detached rows are skipped because their current values cannot be read.
             foreach (DataRow row in _itemsTable.Rows)
@@ -479,7 +478,7 @@ namespace Kies.Plugin.DeviceEbook
                         continue;
                     }
                 }
-                iFileSize += int.Parse(row["FileSize"].ToString() == "" ? "0" : row["FileSize"].ToString());
+                iFileSize += long.Parse(row["FileSize"].ToString() == "" ? "0" : row["FileSize"].ToString());
                 iImageNo++;
             }
             
