@@ -172,11 +172,11 @@ namespace Kies.Plugin.DeviceEbook
 
         public void WholeMemoryCheckCommand_Execute(object sender)
         {
-            RadioButton GetMemory = sender as RadioButton;
-            if(GetMemory == null){	return;}
+            RadioButton memoryButton = sender as RadioButton;
+            if(memoryButton == null){	return;}
             // The radio button's Name selects the memory type, so a renamed button in the view
             // silently falls through to Total.
-            switch (GetMemory.Name)
+            switch (memoryButton.Name)
             {
                 case "ui_rdb_Internal":
                     this._type = EMemoryType.Internal;                    
@@ -329,10 +329,10 @@ namespace Kies.Plugin.DeviceEbook
             // treated as the same book.
             DataTable saveDataTable = base.Plugin.PluginHost.EBookDB.GetEBookGroupTable(EBookGroupType.Saved);
 
-            MultiDragListView e_BooK = e as MultiDragListView;
+            MultiDragListView listView = e as MultiDragListView;
             string FileName;
 
-            if (e_BooK == null)
+            if (listView == null)
             {
                 return;
             }
@@ -344,20 +344,20 @@ namespace Kies.Plugin.DeviceEbook
                 SelectedItems.Clear();
             }
 
-            foreach (DataRowView Item in e_BooK.Items)
+            foreach (DataRowView Item in listView.Items)
             {
                 FileName = Path.GetFileName(Item.Row.Field<string>("FilePath"));
                 // The file name is escaped because it is placed inside a DataTable filter LIKE
                 // pattern.
                 if (saveDataTable.Select(string.Format("FilePath LIKE '%{0}'", EscapeLikeValue(FileName))).Length == 0)
                 {
-                    e_BooK.SelectedItems.Add(Item);
+                    listView.SelectedItems.Add(Item);
                 }
             }
 
             // SelectedItems is reassigned so the view model shares the list view's own selection
             // collection.
-            SelectedItems = e_BooK.SelectedItems;
+            SelectedItems = listView.SelectedItems;
         }
 
         /// <summary>
@@ -413,10 +413,8 @@ namespace Kies.Plugin.DeviceEbook
         //StatusBar 갱신용 DataRowView 선택 시
         protected void StatusBarItemInfo()
         {
-            string strItemNo = SelectedItems.Count.ToString();
+            string strItemNo = string.Format("{0:N0}", SelectedItems.Count);
             long iFileSize = 0;
-
-            strItemNo = string.Format("{0:N0}", long.Parse(strItemNo));
 
             foreach (var item in SelectedItems)
             {
@@ -431,7 +429,7 @@ namespace Kies.Plugin.DeviceEbook
         protected override void SetStatusBarInfo()
         {
             // media 로드 후에 statusbar update 가능하도록 고침
-            int iImageNo = 0;
+            int iEbookNo = 0;
             long iFileSize = 0;
 
             // Deleted and detached rows are skipped because their current values cannot be read.
@@ -479,17 +477,17 @@ namespace Kies.Plugin.DeviceEbook
                     }
                 }
                 iFileSize += long.Parse(row["FileSize"].ToString() == "" ? "0" : row["FileSize"].ToString());
-                iImageNo++;
+                iEbookNo++;
             }
             
             {
-                string sImageNo = string.Format("{0:N0}", long.Parse(iImageNo.ToString()));
+                string sEbookNo = string.Format("{0:N0}", iEbookNo);
 
                 // Totals are computed every time but written to the status bar only while this
                 // view owns the status message.
                 if (StatusMessageOwner)
                 {
-                    this.StatusBarMessage = string.Format(Kies.Locale.Resources.Res.MSG_Ebook_CountEbook, sImageNo)
+                    this.StatusBarMessage = string.Format(Kies.Locale.Resources.Res.MSG_Ebook_CountEbook, sEbookNo)
                                         + string.Format(", {0}", DeviceCommonLib.Util.GetFileSize(iFileSize));
                 }
             }
