@@ -46,20 +46,20 @@ namespace Kies.Plugin.DeviceEbook
 		{
 			DateTime dt;
 			// Ticks are never negative, so -1 marks that no date has been seen yet.
-			long temp = -1;
+			long firstTicks = -1;
 			
 			foreach (DataRow row in datas.Rows)
 			{
 				if (DateTime.TryParse(row[columnName].ToString(), out dt))
 				{
-					if (-1 == temp)
+					if (-1 == firstTicks)
 					{
-						temp = dt.Ticks;
+						firstTicks = dt.Ticks;
 					}
 
 					// Ticks include the time of day, so two dates on the same day at different
 					// times count as different.
-					if (dt.Ticks != temp)
+					if (dt.Ticks != firstTicks)
 					{
 						return string.Empty;
 					}
@@ -68,12 +68,12 @@ namespace Kies.Plugin.DeviceEbook
 
 			// Books without a date hold the default DateTime (0 ticks), so when none has a date the
 			// field stays empty.
-			if (-1 == temp || 0 == temp)
+			if (-1 == firstTicks || 0 == firstTicks)
 			{
 				return string.Empty;
 			}
 
-			return new DateTime(temp).ToString("yyyy-MM-dd");
+			return new DateTime(firstTicks).ToString("yyyy-MM-dd");
 		}
 
 		private string GetSameItemName(DataTable datas, string columnName)
