@@ -4,7 +4,6 @@ namespace Kies.Plugin.DeviceEbook
     using System.Collections;
     using System.Data;
     using System.IO;
-    using System.Linq;
     using System.Windows.Input;
     using Kies.Interface.Device;
     using Kies.Interface.Multimedia;
@@ -241,11 +240,7 @@ namespace Kies.Plugin.DeviceEbook
             {
                 try
                 {
-                    byte[] file = File.ReadAllBytes(info.FileInfo.Path);
-                    MemoryStream ms = new MemoryStream(file);
-                    ms.Write(file, 0, file.Length);
-                    ms.Close();
-                    this.BookCover = file.ToArray<byte>();
+                    this.BookCover = File.ReadAllBytes(info.FileInfo.Path);
                 }
                 catch (Exception e)
                 {
