@@ -10,7 +10,7 @@ namespace Kies.Plugin.DeviceEbook.Popup
     public partial class DeviceEbookSingleInfo : UserControl, IPopupFrame
     {
         /// <summary>
-        /// DeviceEbookInfo 생성자
+        /// DeviceEbookSingleInfo 생성자
         /// </summary>
         public DeviceEbookSingleInfo()
         {
@@ -21,7 +21,7 @@ namespace Kies.Plugin.DeviceEbook.Popup
 
         private void DeviceEbookSingleInfo_Loaded(object sender, RoutedEventArgs e)
         {
-            this.ui_btnConfrim.Focus();
+            this.ui_btnConfirm.Focus();
         }
 
         #region IPopupFrame 구현
